@@ -55,6 +55,8 @@ namespace TheFarmer
 
         private readonly Harmony _harmony = new(ModGUID);
         private static ConfigEntry<bool> _serverConfigLocked = null!;
+        // Held so the watcher is not collected while the plugin runs.
+        private FileSystemWatcher _watcher = null!;
 
         public void Awake()
         {
@@ -587,6 +589,7 @@ namespace TheFarmer
             watcher.IncludeSubdirectories = true;
             watcher.SynchronizingObject = BepInEx.ThreadingHelper.SynchronizingObject;
             watcher.EnableRaisingEvents = true;
+            _watcher = watcher;
         }
 
         private void ReadConfigValues(object sender, FileSystemEventArgs e)
