@@ -14,17 +14,7 @@ namespace CreatureManager
 {
     public enum SpawnTime { Day, Night, Always }
 
-    public struct Range
-    {
-        public float min;
-        public float max;
-
-        public Range(float min, float max)
-        {
-            this.min = min;
-            this.max = max;
-        }
-    }
+    public record struct Range(float min, float max);
 
     public class Drop
     {

@@ -188,13 +188,13 @@ namespace BepInEx.Configuration
                     }
                     text.Append('\n');
                 }
-                Directory.CreateDirectory(Path.GetDirectoryName(ConfigFilePath)!);
+                Directory.CreateDirectory(Path.GetDirectoryName(ConfigFilePath));
                 File.WriteAllText(ConfigFilePath, text.ToString());
             }
         }
 
         private static object Read(Type type, string text) => TypeDescriptor.GetConverter(type).ConvertFromInvariantString(text);
 
-        private static string Write(object value) => value is bool ? value.ToString()!.ToLowerInvariant() : TypeDescriptor.GetConverter(value).ConvertToInvariantString(value);
+        private static string Write(object value) => value is bool ? value.ToString().ToLowerInvariant() : TypeDescriptor.GetConverter(value).ConvertToInvariantString(value);
     }
 }

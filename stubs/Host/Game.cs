@@ -144,7 +144,6 @@ public class ZoneSystem : MonoBehaviour
 
     public class ZoneLocation
     {
-        public bool m_enable = true;
         public string m_prefabName;
         public GameObject m_prefab;
         public Heightmap.Biome m_biome;

@@ -21,14 +21,12 @@ namespace ServerSync
         public SyncedConfigEntry<T> AddConfigEntry<T>(ConfigEntry<T> configEntry)
         {
             ConfigEntries.Add(configEntry);
-            return new SyncedConfigEntry<T>(configEntry);
+            return new SyncedConfigEntry<T>();
         }
     }
 
     public class SyncedConfigEntry<T>
     {
-        public readonly ConfigEntry<T> SourceConfig;
         public bool SynchronizedConfig = true;
-        public SyncedConfigEntry(ConfigEntry<T> sourceConfig) => SourceConfig = sourceConfig;
     }
 }

@@ -11,17 +11,7 @@ namespace LocationManager
 
     public enum Rotation { Fixed, Random }
 
-    public struct Range
-    {
-        public float min;
-        public float max;
-
-        public Range(float min, float max)
-        {
-            this.min = min;
-            this.max = max;
-        }
-    }
+    public record struct Range(float min, float max);
 
     public class Location
     {

@@ -65,7 +65,7 @@ namespace PieceManager
                 {
                     Piece piece = buildPiece.Prefab.GetComponent<Piece>();
                     piece.m_category = (Piece.PieceCategory)buildPiece.Category.category;
-                    string station = typeof(CraftingTable).GetField(buildPiece.Crafting.table.ToString())!.GetCustomAttribute<InternalName>()!.internalName;
+                    string station = typeof(CraftingTable).GetField(buildPiece.Crafting.table.ToString()).GetCustomAttribute<InternalName>().internalName;
                     piece.m_craftingStation = ZNetScene.instance.GetPrefab(station).GetComponent<CraftingStation>();
                     List<Piece.Requirement> resources = new();
                     foreach ((string item, int amount, bool recover) in buildPiece.RequiredItems.requirements)
