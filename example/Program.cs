@@ -17,12 +17,12 @@ foreach (GameObject prefab in main.GetComponent<ZNetScene>().m_prefabs.Where(p =
 {
     ItemDrop item = prefab.GetComponent<ItemDrop>();
     Character character = prefab.GetComponent<Character>();
-    SpawnSystem.SpawnData spawn = main.GetComponent<SpawnSystem>().m_spawnLists.FirstOrDefault(s => s.m_prefab == prefab);
     if (item != null) Console.WriteLine($"  item {prefab.name}: {L(item.m_itemData.m_shared.m_name)} ({L(item.m_itemData.m_shared.m_description)})");
     else if (character != null)
     {
         string drops = string.Join(", ", prefab.GetComponent<CharacterDrop>().m_drops.Select(d => $"{d.m_prefab.name} {d.m_amountMin}-{d.m_amountMax} at {d.m_chance * 100}%"));
         string food = string.Join(", ", prefab.GetComponent<MonsterAI>().m_consumeItems.Select(i => i.gameObject.name));
+        SpawnSystem.SpawnData spawn = main.GetComponent<SpawnSystem>().m_spawnLists.Single(s => s.m_prefab == prefab);
         Console.WriteLine($"  creature {prefab.name}: {L(character.m_name)}; drops {drops}; eats {food}; spawns: {(spawn.m_enabled ? $"yes, {spawn.m_spawnChance}%" : "no")}");
     }
     else if (prefab.GetComponent<Piece>() == null) Console.WriteLine($"  prefab {prefab.name}");
