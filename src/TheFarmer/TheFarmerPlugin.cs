@@ -416,17 +416,17 @@ namespace TheFarmer
             Corn.Description.Portuguese_Brazilian("Alimente sua vaca leiteira com milho para que ela produza leite.");
             Corn.Description.English("Feed your Milch-Cow with corn so that she produces milk.");
 
-            Item FarmChick = new Item("thefarmer", "TF_ChickenEgg", "assets");
-            FarmChick.Name.Portuguese_Brazilian("Ovo de Galinha");
-            FarmChick.Name.English("Chicken Egg");
-            FarmChick.Description.Portuguese_Brazilian("Aqueça e proteja para ele chocar.");
-            FarmChick.Description.English("Warm and protect for him to hatch.");
+            Item ChickenEgg = new Item("thefarmer", "TF_ChickenEgg", "assets");
+            ChickenEgg.Name.Portuguese_Brazilian("Ovo de Galinha");
+            ChickenEgg.Name.English("Chicken Egg");
+            ChickenEgg.Description.Portuguese_Brazilian("Aqueça e proteja para ele chocar.");
+            ChickenEgg.Description.English("Warm and protect for him to hatch.");
 
-            Item FarmGoose = new Item("thefarmer", "TF_GooseEgg", "assets");
-            FarmGoose.Name.Portuguese_Brazilian("Ovo de Ganso.");
-            FarmGoose.Name.English("Goose Egg");
-            FarmGoose.Description.Portuguese_Brazilian("Aqueça e proteja para ele chocar.");
-            FarmGoose.Description.English("Warm and protect for him to hatch.");
+            Item GooseEgg = new Item("thefarmer", "TF_GooseEgg", "assets");
+            GooseEgg.Name.Portuguese_Brazilian("Ovo de Ganso.");
+            GooseEgg.Name.English("Goose Egg");
+            GooseEgg.Description.Portuguese_Brazilian("Aqueça e proteja para ele chocar.");
+            GooseEgg.Description.English("Warm and protect for him to hatch.");
 
             Item HideCow = new Item("thefarmer", "HideCow", "assets");
             HideCow.Name.English("Hide Cow");
@@ -494,21 +494,21 @@ namespace TheFarmer
             FarmPigCage.Description.Portuguese_Brazilian("Porco");
             FarmPigCage.Description.English("Farm Pig");
 
-            Item FarmMeatBase = new Item("thefarmer", "PoultryMeat", "assets");
-            FarmMeatBase.Name.English("Poultry Meat");
-            FarmMeatBase.Description.English("Poultry Meat");
+            Item PoultryMeatBase = new Item("thefarmer", "PoultryMeat", "assets");
+            PoultryMeatBase.Name.English("Poultry Meat");
+            PoultryMeatBase.Description.English("Poultry Meat");
 
-            Item FarmMeatCoock = new Item("thefarmer", "PoultryMeatCook", "assets");
-            FarmMeatCoock.Name.English("Poultry Roast");
-            FarmMeatCoock.Description.English("Poultry Roast");
+            Item PoultryMeatCook = new Item("thefarmer", "PoultryMeatCook", "assets");
+            PoultryMeatCook.Name.English("Poultry Roast");
+            PoultryMeatCook.Description.English("Poultry Roast");
 
-            Item FarmRabbitMeatBase = new Item("thefarmer", "FarmMeat", "assets");
-            FarmRabbitMeatBase.Name.English("Farm Meat");
-            FarmRabbitMeatBase.Description.English("Farm Meat");
+            Item FarmMeatBase = new Item("thefarmer", "FarmMeat", "assets");
+            FarmMeatBase.Name.English("Farm Meat");
+            FarmMeatBase.Description.English("Farm Meat");
 
-            Item FarmRabbitMeatCoock = new Item("thefarmer", "FarmMeatCoock", "assets");
-            FarmRabbitMeatCoock.Name.English("Farm Meat Coock");
-            FarmRabbitMeatCoock.Description.English("A nice roast of meat");
+            Item FarmMeatCook = new Item("thefarmer", "FarmMeatCoock", "assets");
+            FarmMeatCook.Name.English("Farm Meat Coock");
+            FarmMeatCook.Description.English("A nice roast of meat");
 
             Item RabbitMeatBase = new Item("thefarmer", "RabbitMeat", "assets");
             RabbitMeatBase.Name.English("Rabbit Meat");
@@ -521,8 +521,8 @@ namespace TheFarmer
 
             // Each pair maps raw meat to cooked meat; the ZNetScene postfix turns every pair into
             // a cooking station recipe. Adding the same raw prefab twice would throw.
-            carnes.Add(FarmMeatBase.Prefab, FarmMeatCoock.Prefab);
-            carnes.Add(FarmRabbitMeatBase.Prefab, FarmRabbitMeatCoock.Prefab);
+            carnes.Add(PoultryMeatBase.Prefab, PoultryMeatCook.Prefab);
+            carnes.Add(FarmMeatBase.Prefab, FarmMeatCook.Prefab);
             carnes.Add(RabbitMeatBase.Prefab, RabbitMeatCook.Prefab);
 
             PieceManager.BuildPiece MilchCow = new PieceManager.BuildPiece("thefarmer", "MilchCow", "assets");
