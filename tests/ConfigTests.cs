@@ -24,6 +24,8 @@ public class ConfigTests
             Assert.Contains("[Debug:TheFarmer] ReadConfigValues called", log.Text);
         }
 
+        // Editing the file can raise more than one event: the late ones' reloads are let through first.
+        Thread.Sleep(500);
         Locked.Value = true;
         Farm.Plugin.gameObject.SendMessage("OnDestroy");
         Assert.Contains("Force Server Config = true", File.ReadAllText(Farm.ConfigFile));
