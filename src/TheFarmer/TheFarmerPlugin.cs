@@ -688,9 +688,9 @@ namespace TheFarmer
                     return;
 
                 // get cooking staions
-                CookingStation instance = __instance.GetPrefab("piece_cookingstation")
+                CookingStation cookingStation = __instance.GetPrefab("piece_cookingstation")
                     .GetComponent<CookingStation>();
-                CookingStation instanceHard = __instance.GetPrefab("piece_cookingstation_iron")
+                CookingStation ironCookingStation = __instance.GetPrefab("piece_cookingstation_iron")
                     .GetComponent<CookingStation>();
 
                 // Each raw meat becomes a 25-second recipe on both the basic and the iron cooking
@@ -699,13 +699,13 @@ namespace TheFarmer
                 foreach (KeyValuePair<GameObject, GameObject> meat in carnes)
                 {
                     // simple way - no codition to fullfill
-                    instance.m_conversion.Add(new CookingStation.ItemConversion
+                    cookingStation.m_conversion.Add(new CookingStation.ItemConversion
                     {
                         m_cookTime = 25f,
                         m_from = __instance.GetPrefab(meat.Key.name).GetComponent<ItemDrop>(),
                         m_to = __instance.GetPrefab(meat.Value.name).GetComponent<ItemDrop>()
                     });
-                    instanceHard.m_conversion.Add(new CookingStation.ItemConversion
+                    ironCookingStation.m_conversion.Add(new CookingStation.ItemConversion
                     {
                         m_cookTime = 25f,
                         m_from = __instance.GetPrefab(meat.Key.name).GetComponent<ItemDrop>(),
